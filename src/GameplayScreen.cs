@@ -7,6 +7,7 @@ using UI.Popups;
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Analytics;
+using Analytics = Core.Analytics;
 using Core.Audio;
 using Core.Localisation;
 using Core.Utils;

@@ -1,4 +1,5 @@
 using Core.Analytics;
+using Core.Audio;
 using UnityEngine;
 using Core.XP;
 using Core.Utils;

@@ -1,0 +1,10 @@
+namespace UI.Popups
+{
+	public class SettingsPopUp : PopupBase
+	{
+	}
+
+	public class PopupNoConnection : PopupBase
+	{
+	}
+}
