@@ -1,18 +1,17 @@
-using System.Collections.Generic;
 using Core.Ads;
 using Core.Utils;
 using UnityEngine;
 
 /// <summary>
-/// Helper button of the game screen: a reward ad buys a helping hand for the level, kept for the session.
+/// Helper button of the game screen: a reward ad buys a helping hand for the level, kept in the save data.
 /// </summary>
 public class VideoRewards : MonoBehaviour
 {
-	private static readonly Dictionary<int, int> s_helpingHands = new Dictionary<int, int>();
+	private const string HELPING_HAND = "helping_hand";
 
 	public static int GetHelpingHandCount(int level)
 	{
-		return s_helpingHands.TryGetValue(level, out int count) ? count : 0;
+		return SaveDataManager.GetInt(HELPING_HAND, level.ToString(), 0);
 	}
 
 	public static bool IsSolutionActive(int level)
@@ -37,7 +36,7 @@ public class VideoRewards : MonoBehaviour
 		}
 		MonoSingleton<AdsManager>.Instance.ShowRewardAd(() =>
 		{
-			s_helpingHands[level] = 1;
+			SaveDataManager.SetInt(HELPING_HAND, level.ToString(), 1);
 			GameEvents.SendHelpingHandActivated();
 		});
 	}

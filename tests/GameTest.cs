@@ -35,6 +35,20 @@ public abstract class GameTest
 		Engine.Frame();
 	}
 
+	protected void OpenLevel(int level)
+	{
+		Press("StartScreen", "OnPlayPressed");
+		Press("Level" + level, "OnPressed");
+	}
+
+	protected void Tap(float waitAfter)
+	{
+		Press("GameScreen", "OnScreenPressed");
+		Engine.Run(waitAfter);
+	}
+
+	protected string Output => m_output.ToString();
+
 	protected string Screen => ScreenManager.Instance.GetCurrentScreen().gameObject.name;
 
 	protected string Text(string objectName)
@@ -45,5 +59,10 @@ public abstract class GameTest
 	protected bool Shows(string objectName)
 	{
 		return m_canvas.GetComponentsInChildren<Transform>().Any(t => t.gameObject.name == objectName);
+	}
+
+	protected GameObject Find(string objectName)
+	{
+		return m_canvas.GetComponentsInChildren<Transform>(true).Last(t => t.gameObject.name == objectName).gameObject;
 	}
 }
