@@ -2,7 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Measures the frame rate once over some frames and saves whether the device is slow.
+/// Measures the frame rate once over some frames and saves whether the device is slow; a device
+/// counts as not slow until measured.
 /// </summary>
 public static class SlowDeviceCheck
 {
@@ -10,16 +11,14 @@ public static class SlowDeviceCheck
 	private const int FRAMES = 30;
 	private const float MIN_FPS = 30;
 
-	private static bool s_running;
-
 	public static bool IsCheckNeeded()
 	{
-		return !s_running && !PlayerPrefs.HasKey(SLOW_DEVICE);
+		return !PlayerPrefs.HasKey(SLOW_DEVICE);
 	}
 
 	public static void StartCheck(MonoBehaviour runner)
 	{
-		s_running = true;
+		PlayerPrefs.SetInt(SLOW_DEVICE, 0);
 		runner.StartCoroutine(Check());
 	}
 
@@ -32,7 +31,6 @@ public static class SlowDeviceCheck
 		}
 		float fps = FRAMES / (Time.realtimeSinceStartup - start);
 		PlayerPrefs.SetInt(SLOW_DEVICE, fps < MIN_FPS ? 1 : 0);
-		s_running = false;
 		Debug.Log("slow device check: " + (int)fps + " fps");
 	}
 }

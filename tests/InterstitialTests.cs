@@ -7,9 +7,20 @@ public class InterstitialTests : GameTest
 {
 	private const string GAMES = GameSettingsUtils.GAMES_SINCE_LAST_INTERSTITIAL;
 
+	/// <summary>
+	/// The settings of this boot, with no reward-ad cool-down: other tests may have shown a reward ad.
+	/// </summary>
+	private static LooperGameSettings.AdsSettings AdsSettings()
+	{
+		LooperGameSettings.AdsSettings ads = LooperGameSettingsManager.Instance.GetGameSettings().adsSettings;
+		ads.rewardAdsInterstitialCoolDown = -1;
+		return ads;
+	}
+
 	[Fact]
 	public void AnInterstitialNeedsEveryConditionAndAListedLocation()
 	{
+		AdsSettings();
 		PlayerPrefs.SetInt(GAMES, 2);
 		Time.realtimeSinceStartup = 30;
 		Assert.False(GameSettingsUtils.Instance.CanShowAnyInterstitial());
@@ -19,6 +30,7 @@ public class InterstitialTests : GameTest
 		Assert.False(GameSettingsUtils.Instance.CanShowAnyInterstitial());
 
 		Restart();
+		LooperGameSettings.AdsSettings ads = AdsSettings();
 		PlayerPrefs.SetInt(GAMES, 2);
 		Time.realtimeSinceStartup = 19;
 		Assert.False(GameSettingsUtils.Instance.CanShowAnyInterstitial());
@@ -33,8 +45,8 @@ public class InterstitialTests : GameTest
 
 		PlayerPrefs.SetInt(GAMES, 2);
 		Assert.False(GameSettingsUtils.Instance.CanShowAnyInterstitial());
-		LooperGameSettings.AdsSettings ads = LooperGameSettingsManager.Instance.GetGameSettings().adsSettings;
 		ads.interstitialGlobalCoolDown = ads.minTimeBetweenGameInterstitial = -1;
+		ads.rewardAdsInterstitialCoolDown = 30000;
 		AdEvents.SendRewardAdShown();
 		Assert.False(GameSettingsUtils.Instance.CanShowAnyInterstitial());
 		ads.rewardAdsInterstitialCoolDown = -1;
