@@ -40,7 +40,7 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			GameObject clone = Clone(source, map);
-			foreach (var pair in map.Where(p => p.Key is Component).ToList())
+			foreach (var pair in map.Where(p => p.Key is Component))
 			{
 				foreach (FieldInfo field in Engine.SerializedFields(pair.Key.GetType()))
 				{

@@ -207,11 +207,17 @@ namespace UnityEngine
 			}
 			if (!s_loaded.TryGetValue(file, out Object asset))
 			{
-				var texture = new Texture2D(0, 0);
-				s_loaded[file] = asset = file.EndsWith(".png") && texture.LoadImage(File.ReadAllBytes(file)) ? texture
+				s_loaded[file] = asset = file.EndsWith(".png") ? LoadTexture(file)
 					: file.EndsWith(".layout") ? LoadLayout(file) : new TextAsset(File.ReadAllText(file));
 			}
 			return asset as T ?? (asset as GameObject)?.GetComponent<T>();
+		}
+
+		private static Texture2D LoadTexture(string file)
+		{
+			var texture = new Texture2D(0, 0);
+			texture.LoadImage(File.ReadAllBytes(file));
+			return texture;
 		}
 
 		private static GameObject LoadLayout(string file)
