@@ -40,7 +40,8 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 	}
 
 	/// <summary>
-	/// The interstitial timer is stamped only when the ads manager reports the ad was shown.
+	/// The interstitial timer is stamped, and the game counter reset, only when the ads manager
+	/// reports the ad was shown.
 	/// </summary>
 	public static void ShowGameInterstitial(string location, Action callback)
 	{
@@ -48,6 +49,7 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 		if (flag)
 		{
 			SetInterstialTimeGame();
+			PlayerPrefs.SetInt(GAMES_SINCE_LAST_INTERSTITIAL, 0);
 		}
 	}
 
@@ -74,11 +76,6 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 		bool flag5 = epochTimeMills - m_timeSinceLastInterstitial > adsSettings.minTimeBetweenGameInterstitial;
 		// All five conditions must hold; remote settings give each threshold in milliseconds.
 		bool flag6 = flag3 && flag4 && flag5 && flag && flag2;
-		if (flag6)
-		{
-			// Checking resets the game counter, even if the ad is then not actually shown.
-			PlayerPrefs.SetInt("games_since_last_interstitial", 0);
-		}
 		return flag6;
 	}
 

@@ -280,8 +280,8 @@ public class GameplayScreen : XPBarScreen
 		if(m_complete || m_gameOver){ return; }
 		if(m_gameOver) {return; }
 		
-		// The finish time is stamped here for losses and in CountDown for wins. SendGameOverEvent
-		// subtracts the start time from it to report "time".
+		// The finish time is stamped here for losses, in CountDown for wins and on leaving from the
+		// pause menu. SendGameOverEvent subtracts the start time from it to report "time".
 		m_gamePlayFinishTime = Core.Utils.Date.GetEpochTimeMills();
 		
 		//Log timesLevelFailed for analytics.
@@ -608,6 +608,7 @@ public class GameplayScreen : XPBarScreen
 
 	public void Pause_OnHomePressed()
 	{
+		m_gamePlayFinishTime = Core.Utils.Date.GetEpochTimeMills();
 		SendGameOverEvent("failed","pause","home");
 		LooperSaveManager.DecreaseDynamicDifficulty();
 		AudioManager.Instance.PlayOneShot(SFX_SELECT, 2);
@@ -642,6 +643,7 @@ public class GameplayScreen : XPBarScreen
 	public void Pause_OnRestartPressed()
 	{
 		// Quitting from pause is reported as a failure and lowers the dynamic difficulty.
+		m_gamePlayFinishTime = Core.Utils.Date.GetEpochTimeMills();
 		SendGameOverEvent("failed","pause","retry");
 		LooperSaveManager.DecreaseDynamicDifficulty();
 		AudioManager.Instance.PlayOneShot(SFX_SELECT, 2);

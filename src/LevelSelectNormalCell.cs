@@ -28,6 +28,10 @@ public class LevelSelectNormalCell : LevelSelectCellBase
     {
         base.Configure(worldIndex, levelNumber, hasUnlockedAllLevels);
 
+        // Cancels any request still pending for this tile, so a recycled tile does not receive an
+        // earlier level's image.
+        WebImage.CancelRequest(GetInstanceID().ToString());
+
         // The preview image is optional: a missing level or track info leaves the tile without a
         // track image.
         LooperServerObject.Level level = MonoSingleton<LevelManager>.Instance.GetLevel(levelNumber);
@@ -50,9 +54,6 @@ public class LevelSelectNormalCell : LevelSelectCellBase
                 }
                 else if (!string.IsNullOrEmpty(bezierInfo.imageUrl))
                 {
-                    // Cancels any request still pending for this tile before starting a new one,
-                    // so a recycled tile does not receive an earlier level's image.
-                    WebImage.CancelRequest(GetInstanceID().ToString());
                     ImageRequest("http://levels.example/" + bezierInfo.imageUrl, ImageSuccessCallback, ImageFailedCallback, null, GetInstanceID().ToString());
                 }
             }

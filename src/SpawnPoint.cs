@@ -69,8 +69,6 @@ public class SpawnPoint : MonoBehaviour
 
         // Rotate the arrow to the same angle
         float angle = Vector3.SignedAngle(Vector3.left, direction, Vector3.forward);
-        // Rotate adds to the current rotation, so repeated calls on the same arrow build up the
-        // angle.
-        m_arrow.transform.Rotate(Vector3.forward, angle);
+        m_arrow.transform.eulerAngles = Vector3.forward * angle;
     }
 }

@@ -22,6 +22,9 @@ public class GameplayTests : GameTest
 		Assert.False(Shows("LoadingSpinner"));
 		Assert.Equal("HelpersB", Find("HelperPack").transform.parent.gameObject.name);
 		Assert.True(Find("NextLevel").activeSelf);
+		SpawnPoint spawnPoint = UnityEngine.Object.FindObjectOfType<SpawnPoint>();
+		spawnPoint.SetArrowPosition(new Vector3(0, 0), new Vector3(0, 1));
+		Assert.Equal(-90, spawnPoint.GetComponentsInChildren<Transform>(true).Last().eulerAngles.z, 3);
 		var screen = (GameplayScreen)LooperScreenManager.ReplaceScreen(LooperScreenManager.Screen.GAME_SCREEN);
 		screen.Configure(4, LevelManager.Instance.GetLevel(4), false);
 		Engine.Frame();

@@ -26,8 +26,6 @@ public class InterstitialTests : GameTest
 		Assert.False(GameSettingsUtils.Instance.CanShowAnyInterstitial());
 		Time.realtimeSinceStartup = 61;
 		Assert.True(GameSettingsUtils.Instance.CanShowAnyInterstitial());
-		Assert.Equal(0, PlayerPrefs.GetInt(GAMES));
-		Assert.False(GameSettingsUtils.Instance.CanShowAnyInterstitial());
 
 		Restart();
 		LooperGameSettings.AdsSettings ads = AdsSettings();
@@ -41,6 +39,7 @@ public class InterstitialTests : GameTest
 		Assert.DoesNotContain("ad network", Output);
 		Press("GameScreen", "Pause_OnHomePressed");
 		Assert.Contains("ad network: interstitial shown at pause_home", Output);
+		Assert.Equal(0, PlayerPrefs.GetInt(GAMES));
 		Assert.Equal("LevelSelectScreen", Screen);
 
 		PlayerPrefs.SetInt(GAMES, 2);

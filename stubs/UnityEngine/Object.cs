@@ -226,7 +226,6 @@ namespace UnityEngine
 		public Transform parent => m_parent;
 		public int childCount => m_children.Count;
 		public Transform GetChild(int index) => m_children[index];
-		public void Rotate(Vector3 axis, float angle) => eulerAngles = eulerAngles + axis * angle;
 
 		public void SetAsLastSibling()
 		{
