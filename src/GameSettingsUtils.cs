@@ -30,9 +30,9 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 
 	public const string GAMES_SINCE_LAST_INTERSTITIAL = "games_since_last_interstitial";
 
-	private static long m_timeSinceLastInterstitial = 0L;
+	private static long m_lastInterstitialTime = 0L;
 
-	private static long m_timeSinceLastRewardAd = 0L;
+	private static long m_lastRewardAdTime = 0L;
 
 	protected override void Init()
 	{
@@ -45,8 +45,7 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 	/// </summary>
 	public static void ShowGameInterstitial(string location, Action callback)
 	{
-		bool flag = MonoSingleton<AdsManager>.Instance.TryToShowInterstitial(location, callback);
-		if (flag)
+		if (MonoSingleton<AdsManager>.Instance.TryToShowInterstitial(location, callback))
 		{
 			SetInterstialTimeGame();
 			PlayerPrefs.SetInt(GAMES_SINCE_LAST_INTERSTITIAL, 0);
@@ -55,7 +54,7 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 
 	public static void SetInterstialTimeGame()
 	{
-		m_timeSinceLastInterstitial = Date.GetEpochTimeMills();
+		m_lastInterstitialTime = Date.GetEpochTimeMills();
 	}
 
 	public bool CanShowAnyInterstitial()
@@ -63,20 +62,19 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 		LooperGameSettings.AdsSettings adsSettings = LooperGameSettingsManager.Instance.GetGameSettings().adsSettings;
 		long epochTimeMills = Date.GetEpochTimeMills();
 		// Time since app start, not wall clock, so the start delays restart on every launch.
-		long num = (long)(Time.realtimeSinceStartup * 1000f);
-		int @int = PlayerPrefs.GetInt("games_since_last_interstitial", 0);
+		long timeSinceStartup = (long)(Time.realtimeSinceStartup * 1000f);
+		int gamesSinceLastInterstitial = PlayerPrefs.GetInt(GAMES_SINCE_LAST_INTERSTITIAL, 0);
 		int numberOfBoots = MonoSingleton<UseStatsManager>.Instance.GetNumberOfBoots();
 		// Both timestamps start at zero, so before any ad has been shown in this run the elapsed
 		// time is the full epoch time and each cooldown passes.
-		bool flag = epochTimeMills - m_timeSinceLastRewardAd > adsSettings.rewardAdsInterstitialCoolDown;
-		bool flag2 = epochTimeMills - m_timeSinceLastInterstitial > adsSettings.interstitialGlobalCoolDown;
+		bool rewardAdCoolDownPassed = epochTimeMills - m_lastRewardAdTime > adsSettings.rewardAdsInterstitialCoolDown;
+		bool globalCoolDownPassed = epochTimeMills - m_lastInterstitialTime > adsSettings.interstitialGlobalCoolDown;
 		// The first-time delay is skipped once the boot count exceeds one.
-		bool flag3 = num > adsSettings.interstitialStartDelay && (numberOfBoots > 1 || num > adsSettings.firstTimeInterstitialStartDelay);
-		bool flag4 = @int >= adsSettings.minGamesBetweenInterstitials;
-		bool flag5 = epochTimeMills - m_timeSinceLastInterstitial > adsSettings.minTimeBetweenGameInterstitial;
+		bool startDelayPassed = timeSinceStartup > adsSettings.interstitialStartDelay && (numberOfBoots > 1 || timeSinceStartup > adsSettings.firstTimeInterstitialStartDelay);
+		bool enoughGamesPlayed = gamesSinceLastInterstitial >= adsSettings.minGamesBetweenInterstitials;
+		bool gameInterstitialTimePassed = epochTimeMills - m_lastInterstitialTime > adsSettings.minTimeBetweenGameInterstitial;
 		// All five conditions must hold; remote settings give each threshold in milliseconds.
-		bool flag6 = flag3 && flag4 && flag5 && flag && flag2;
-		return flag6;
+		return startDelayPassed && enoughGamesPlayed && gameInterstitialTimePassed && rewardAdCoolDownPassed && globalCoolDownPassed;
 	}
 
 	public bool CanShowInterstitialAtLocation(string location)
@@ -120,6 +118,6 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils>
 
 	public void UpdateLastRewardAdTime()
 	{
-		m_timeSinceLastRewardAd = Date.GetEpochTimeMills();
+		m_lastRewardAdTime = Date.GetEpochTimeMills();
 	}
 }
