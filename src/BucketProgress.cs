@@ -19,20 +19,17 @@ public class BucketProgress : BucketBase
 
 	public const string TUTORIAL_COMPLETED = "tutorial_completed";
 
-	/// <summary>
-	/// Must match BUCKET_KEY.
-	/// </summary>
 	public override string GetBucketKey()
 	{
-		return "BUCKET_PROGRESS";
+		return BUCKET_KEY;
 	}
 
 	public override void AddKeys(Dictionary<string, BucketBase> keyBucketDict)
 	{
 		base.AddKeys(keyBucketDict);
 		// Dictionary.Add throws on a duplicate key, so each key may belong to only one bucket.
-		keyBucketDict.Add("last_level_played", this);
-		keyBucketDict.Add("level_state", this);
-		keyBucketDict.Add("tutorial_completed", this);
+		keyBucketDict.Add(LAST_LEVEL_PLAYED, this);
+		keyBucketDict.Add(LEVEL_STATE, this);
+		keyBucketDict.Add(TUTORIAL_COMPLETED, this);
 	}
 }
