@@ -52,7 +52,7 @@ public class SpawnPoint : MonoBehaviour
 
     public void SetOn(bool turnOn)
     {
-        m_animator.PlayAnimation(((turnOn == true) ? ANIM_ON : ANIM_OFF));
+        m_animator.PlayAnimation(turnOn ? ANIM_ON : ANIM_OFF);
     }
 
     public int GetTrackIndex()
