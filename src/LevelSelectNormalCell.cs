@@ -45,9 +45,9 @@ public class LevelSelectNormalCell : LevelSelectCellBase
                 // The bundled texture name is the 64-bit hash of the full image URL, so the same
                 // URL must be used here and in the request below.
                 ulong hashInt = WebImage.GetHashCodeInt64("http://levels.example/" + bezierInfo.imageUrl);
-                string data = hashInt.ToString();
+                string textureName = hashInt.ToString();
 
-                Texture2D texture = Resources.Load<Texture2D>("BezierServerTracks/" + data);
+                Texture2D texture = Resources.Load<Texture2D>("BezierServerTracks/" + textureName);
                 if (texture != null)
                 {
                     SetImageTexture(texture);

@@ -163,7 +163,7 @@ public class StartScreen : UI.Screen
     *   The settings popup has been closed, 
     *   update button visibility in case of change to subscription
     */
-    public void OnSettingsClosed(int a)
+    public void OnSettingsClosed(int code)
     {
         SetButtons();
     }
@@ -173,7 +173,7 @@ public class StartScreen : UI.Screen
         PopupBase.ShowPopup<SettingsPopUp>("Prefabs/Popups/RateUsPopup", OnRateUsClosed);
     }
 
-    public void OnRateUsClosed(int a)
+    public void OnRateUsClosed(int code)
     {
     }
 
