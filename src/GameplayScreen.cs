@@ -278,7 +278,6 @@ public class GameplayScreen : XPBarScreen
 		// Ignores collisions once the level is settled, so the failure counter and the game-over
 		// popup fire only once per attempt.
 		if(m_complete || m_gameOver){ return; }
-		if(m_gameOver) {return; }
 		
 		// The finish time is stamped here for losses, in CountDown for wins and on leaving from the
 		// pause menu. SendGameOverEvent subtracts the start time from it to report "time".
@@ -729,9 +728,9 @@ public class GameplayScreen : XPBarScreen
 		SetUpLevel(m_levelNumber);
 	}
 
-	private void SetTimeScale(float time)
+	private void SetTimeScale(float timeScale)
 	{
-		Time.timeScale = time;
+		Time.timeScale = timeScale;
 	}
 
 	public void Win_OnNextLevelPressed()
@@ -798,9 +797,9 @@ public class GameplayScreen : XPBarScreen
 		
 		// The analytics fields level_number and the video-reward flags use LevelManager's current
 		// level, not m_levelNumber.
-		int worldIndex = LevelManager.Instance.GetCurrentLevel();
+		int currentLevel = LevelManager.Instance.GetCurrentLevel();
 		
-		Params.Add(new Analytics.Dispatcher.Param("level_number", worldIndex));
+		Params.Add(new Analytics.Dispatcher.Param("level_number", currentLevel));
 		Params.Add(new Analytics.Dispatcher.Param("level_id", m_levelServer.objectID));
 		Params.Add(new Analytics.Dispatcher.Param("total_beats", totalBeats));
 		Params.Add(new Analytics.Dispatcher.Param("last_beat", m_ballsSpawned));
@@ -810,9 +809,9 @@ public class GameplayScreen : XPBarScreen
 		Params.Add(new Analytics.Dispatcher.Param("cause", cause));
 		Params.Add(new Analytics.Dispatcher.Param("next_option", nextOption));
 		Params.Add(new Analytics.Dispatcher.Param("xp_awarded", LevelManager.Instance.GetXPForCurrentLevel()));
-		Params.Add(new Analytics.Dispatcher.Param("see_solution", VideoRewards.IsSolutionActive(worldIndex)));
-		Params.Add(new Analytics.Dispatcher.Param("slow_down", VideoRewards.IsSlowDownActive(worldIndex)));
-		Params.Add(new Analytics.Dispatcher.Param("helping_hand", VideoRewards.GetHelpingHandCount(worldIndex)));
+		Params.Add(new Analytics.Dispatcher.Param("see_solution", VideoRewards.IsSolutionActive(currentLevel)));
+		Params.Add(new Analytics.Dispatcher.Param("slow_down", VideoRewards.IsSlowDownActive(currentLevel)));
+		Params.Add(new Analytics.Dispatcher.Param("helping_hand", VideoRewards.GetHelpingHandCount(currentLevel)));
 		Params.Add(new Analytics.Dispatcher.Param("time", gameTime));
 		
 		Analytics.Dispatcher.SendEvent("looper_game_over_stats", Params.ToArray());
